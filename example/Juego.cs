@@ -194,7 +194,7 @@ public static class Juego
                 + "camera " + Camera.main.transform.position;
         }
         if (escena != "Escena_Regar")
-            return "scene " + escena;
+            return "scene " + escena + (GameObject.Find("Ethan") ? " | Ethan" : "");
         Escena2Presentation p = presentacion;
         Renderer cepa = p.vines.GetComponentsInChildren<Renderer>()[0];
         return "\"" + p.puntuacion.text + "\" | "

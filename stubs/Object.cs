@@ -12,7 +12,8 @@ namespace UnityEngine
         internal bool destroyed;
         private static readonly List<Object> pending = new List<Object>();
 
-        public static implicit operator bool(Object o) { return o != null && !o.destroyed; }
+        // A component goes with its object.
+        public static implicit operator bool(Object o) { return o != null && !o.destroyed && !(o is Component c && !c.gameObject); }
 
         // Carried out at the end of the frame, so the object can still be read in this one.
         public static void Destroy(Object obj)
@@ -32,6 +33,7 @@ namespace UnityEngine
             pending.Clear();
         }
 
+        // The scenes' prefabs are bare placeholders: the copy takes their name and scale.
         public static Transform Instantiate(Transform original, Vector3 position, Quaternion rotation)
         {
             GameObject copy = new GameObject(original.gameObject.name + "(Clone)");
@@ -173,7 +175,7 @@ namespace UnityEngine
         {
             return GameObject.all.ToArray()
                 .SelectMany(go => go.components.OfType<Behaviour>().ToArray())
-                .Where(b => b && b.gameObject && b.gameObject.activeSelf && b.enabled);
+                .Where(b => b && b.gameObject.activeSelf && b.enabled);
         }
     }
 }
