@@ -75,7 +75,7 @@ public class CollisionEscena1 : MonoBehaviour
             if(col.gameObject.name == "ObjetoSuperado" || col.gameObject.name == "Apple")
             {
                 // The same object can report contact again before Destroy takes effect at the end
-                // of the frame, so it is only scored once.
+                // of the frame, so it is only scored, and an apple only explodes, once.
                 if(previousObjetoSuperado != col.gameObject)
                 {
                     previousObjetoSuperado = col.gameObject;
@@ -86,12 +86,12 @@ public class CollisionEscena1 : MonoBehaviour
                     superado = true;
                     masuno.fontSize = 1;
                     masuno.GetComponent<Text>().color = new Color(masuno.color.r, masuno.color.g, masuno.color.b, 255);
-                }
 
-                if(col.gameObject.name == "Apple")
-                {
-                    // Destroy above is deferred, so the apple's transform can still be read here.
-                    Instantiate(explosion, col.gameObject.transform.position, col.gameObject.transform.rotation);
+                    if(col.gameObject.name == "Apple")
+                    {
+                        // Destroy above is deferred, so the apple's transform can still be read here.
+                        Instantiate(explosion, col.gameObject.transform.position, col.gameObject.transform.rotation);
+                    }
                 }
             }
             else if(col.gameObject.name == "Subir")
