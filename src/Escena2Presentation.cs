@@ -734,6 +734,7 @@ public class Escena2Presentation : MonoBehaviour {
 			hose.SetActive (true);
 			mangueraAtrezzo.SetActive (false);
 			InstructionsText.text = "Riega el viñedo";
+			this.gestureListener.ClearGestures ();
 			animator.SetTrigger ("viñedo");
 
 		} else if (sequence == 6) {
