@@ -65,7 +65,7 @@ public class CollisionEscena1 : MonoBehaviour
                 superado = false;
                 masuno.GetComponent<Text>().enabled = false;
             }
-            masuno.GetComponent<Text>().color = new Color(masuno.GetComponent<Text>().color.r, masuno.GetComponent<Text>().color.g, masuno.GetComponent<Text>().color.b, valor); ;
+            masuno.GetComponent<Text>().color = new Color(masuno.GetComponent<Text>().color.r, masuno.GetComponent<Text>().color.g, masuno.GetComponent<Text>().color.b, valor);
         }
     }
     private void OnCollisionEnter(Collision col)
